@@ -20,7 +20,7 @@ namespace Tests
     /// </summary>
     public static class Host
     {
-        public const string PackKey = @"Tortavik Metrology\Orbit3 Support Pack for Windows";
+        private const string PackKey = @"Tortavik Metrology\Orbit3 Support Pack for Windows";
         public static readonly string Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
         public static readonly string Arguments = Path.Combine(Folder, "arguments");
 
