@@ -56,7 +56,7 @@ namespace Tests
         {
             File.Delete(Arguments);
             string script = Path.Combine(Folder, "uninstall.sh");
-            File.WriteAllText(script, "#!/bin/sh\nsleep 1\necho \"$@\" > '" + Arguments + "'\n");
+            File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > '" + Arguments + "'\n");
             if (removesVersion != null)
             {
                 File.AppendAllText(script, "rm -r '" + Folder + "/registry/LocalMachine/software/wow6432node/" + PackKey.Replace('\\', '/').ToLowerInvariant() + "/" + removesVersion + "'\n");

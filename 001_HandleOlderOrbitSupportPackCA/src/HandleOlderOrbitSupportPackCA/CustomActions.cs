@@ -324,6 +324,8 @@ namespace HandleOlderOrbitSupportPackCA
                             // while the uninstaller runs.
                             FormInstallJammerUI shellForm = new FormInstallJammerUI { TopMost = true, Text = "Uninstalling OSPW", AllowToClose = false, StartPosition = FormStartPosition.CenterScreen };
                             shellForm.label.Text = "Uninstalling OSPW v" + VersionNumberOfPreviousVersion + @", please wait...";
+                            ManualResetEvent shellShown = new ManualResetEvent(false);
+                            shellForm.Shown += (sender, e) => shellShown.Set();
                             ApplicationWaitForUninstaller = Process.Start(ProcessStartInfo);
                             // ShowDialog blocks, so the form runs its own message loop on a
                             // separate thread. That leaves this thread free to wait on the
@@ -334,6 +336,11 @@ namespace HandleOlderOrbitSupportPackCA
                             // Blocks until the uninstaller process exits. Its exit code is not
                             // checked; success is judged by the registry check below.
                             ApplicationWaitForUninstaller.WaitForExit();
+                            ApplicationWaitForUninstaller.Dispose();
+                            // A quick uninstaller can exit before the form is shown, and Invoke throws
+                            // until the form has a handle.
+                            shellShown.WaitOne();
+                            shellShown.Close();
 
                             // The form belongs to the UI thread, so its controls are changed only
                             // through Invoke.
