@@ -222,15 +222,15 @@ namespace HandleOlderOrbitSupportPackCA
 
             Application.EnableVisualStyles();
             MessageBoxIcon Icon = MessageBoxIcon.Asterisk;
-            string Message = "Installation of " + "Orbit3 Support Pack for Windows v" + NewVersionNumber + ".\n" + "Installer" + " will remove " + "v" + CurrentVersionNumber + ".";
+            string Message = "Installation of Orbit3 Support Pack for Windows v" + NewVersionNumber + ".\nInstaller will remove v" + CurrentVersionNumber + ".";
             // The arguments are swapped on purpose: this is true when the new version is below the
             // installed one, which is a downgrade.
             if (CurrentVersionIsLessThanMaximumVersion(NewVersionNumber, CurrentVersionNumber))
             {
                 Icon = MessageBoxIcon.Exclamation;
-                Message += "\n\n" + "WARNING!!!" + "\n" + "Downgrading may be incompatible with some applications using this library.";
+                Message += "\n\nWARNING!!!\nDowngrading may be incompatible with some applications using this library.";
             }
-            Message += "\n\n" + "Click OK to continue...";
+            Message += "\n\nClick OK to continue...";
 
             // A TopMost owner form keeps the message box above the installer's own windows.
             result = MessageBox.Show(new Form { TopMost = true }, Message, string.Empty, MessageBoxButtons.OKCancel, Icon);
@@ -244,7 +244,7 @@ namespace HandleOlderOrbitSupportPackCA
 
             Application.EnableVisualStyles();
             MessageBoxIcon Icon = MessageBoxIcon.Asterisk;
-            string Message = "Installation of " + "Orbit3 Support Pack for Windows v" + NewVersionNumber + ".\n\nClick OK to continue...";
+            string Message = "Installation of Orbit3 Support Pack for Windows v" + NewVersionNumber + ".\n\nClick OK to continue...";
 
             result = MessageBox.Show(new Form { TopMost = true }, Message, string.Empty, MessageBoxButtons.OKCancel, Icon);
 
@@ -407,10 +407,10 @@ namespace HandleOlderOrbitSupportPackCA
                             }
 
                             Message += "\n\n" +
-                                "  " + "Abort" + " - " + "fail and stop current installation" + "\n" +
-                                "  " + "Retry" + " - " + "relaunch uninstaller to try again" + "\n" +
-                                "  " + "Ignore" + " - " + "continue with current installation" + "\n\n" +
-                                "Note" + ": " + "Continuing installation may cause registry errors" + ", " + "use this only as last resort" + ".";
+                                "  Abort - fail and stop current installation\n" +
+                                "  Retry - relaunch uninstaller to try again\n" +
+                                "  Ignore - continue with current installation\n\n" +
+                                "Note: Continuing installation may cause registry errors, use this only as last resort.";
 
                             // Abort fails the install, Ignore continues with Success, and Retry
                             // runs the uninstaller again.
@@ -539,10 +539,10 @@ namespace HandleOlderOrbitSupportPackCA
                 catch (Exception ex)
                 {
                     switch (MessageBox.Show(new Form { TopMost = true }, ex.Message + "\n\n" +
-                    "  " + "Abort" + " - " + "fail and stop current installation" + "\n" +
-                    "  " + "Retry" + " - " + "retry updating phantom registry" + "\n" +
-                    "  " + "Ignore" + " - " + "continue with current installation" + "\n\n" +
-                    "Note" + ": Phantom registry is used for making older Orbit3 Support Pack for Windows installers compatible, if phantom registry is not created older installers will overwrite existing program files without prompting.",
+                    "  Abort - fail and stop current installation\n" +
+                    "  Retry - retry updating phantom registry\n" +
+                    "  Ignore - continue with current installation\n\n" +
+                    "Note: Phantom registry is used for making older Orbit3 Support Pack for Windows installers compatible, if phantom registry is not created older installers will overwrite existing program files without prompting.",
                     string.Empty, MessageBoxButtons.AbortRetryIgnore, MessageBoxIcon.Exclamation))
                     {
                         case DialogResult.Retry:
