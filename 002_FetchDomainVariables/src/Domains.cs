@@ -12,8 +12,7 @@ namespace FetchDomainVariables
                 // them yields the localized group name with its domain prefix.
                 SecurityIdentifier sIdentifier = new SecurityIdentifier("S-1-5-32-544");
                 // Translate throws if the SID cannot be mapped, which fails the custom action.
-                string localizedAdministratorsGroupName = (string)sIdentifier.Translate(typeof(NTAccount)).ToString();
-                return localizedAdministratorsGroupName;
+                return sIdentifier.Translate(typeof(NTAccount)).ToString();
             }
         }
 
@@ -22,8 +21,7 @@ namespace FetchDomainVariables
             get
             {
                 SecurityIdentifier sIdentifier = new SecurityIdentifier("S-1-5-32-545");
-                string users = (string)sIdentifier.Translate(typeof(NTAccount)).ToString();
-                return users;
+                return sIdentifier.Translate(typeof(NTAccount)).ToString();
             }
         }
     }
