@@ -304,10 +304,7 @@ namespace HandleOlderOrbitSupportPackCA
                             }
                         }
 
-                        Exception UninstallerLaunchFailure;
                         ProcessStartInfo ProcessStartInfo;
-
-                        Exception PreviousVersionExistsAfterInstallerRun;
 
                         // Created anew on every pass, so errors from an earlier attempt never
                         // reach the next prompt.
@@ -369,8 +366,7 @@ namespace HandleOlderOrbitSupportPackCA
                         }
                         catch (Exception ex)
                         {
-                            UninstallerLaunchFailure = ex;
-                            Exceptions[0] = UninstallerLaunchFailure;
+                            Exceptions[0] = ex;
                         }
 
                         try
@@ -384,8 +380,7 @@ namespace HandleOlderOrbitSupportPackCA
                         }
                         catch (Exception ex)
                         {
-                            PreviousVersionExistsAfterInstallerRun = ex;
-                            Exceptions[1] = PreviousVersionExistsAfterInstallerRun;
+                            Exceptions[1] = ex;
                         }
 
                         if (Exceptions[0] != null || Exceptions[1] != null)
