@@ -65,10 +65,10 @@ namespace HandleOlderOrbitSupportPackCA
                     // remove.
                     if (VersionRKNames.Count() == 1 && CurrentVersionIsLessThanMaximumVersion(VersionRKNames[0], MaximumVersionNumber))
                     {
-                        object VPRValue = OSPWRK.OpenSubKey(OSPWRK.GetSubKeyNames()[0]).GetValue("Installation Path");
-                        if (VPRValue != null)
+                        object InstallationPathValue = OSPWRK.OpenSubKey(OSPWRK.GetSubKeyNames()[0]).GetValue("Installation Path");
+                        if (InstallationPathValue != null)
                         {
-                            UninstallerDirectory = (string)VPRValue ?? "";
+                            UninstallerDirectory = (string)InstallationPathValue ?? "";
                             int DirectoryTrimLength = 0;
                             // Strips every trailing backslash so that exactly one is appended
                             // below, e.g. "C:\Pack\\" becomes "C:\Pack\".
@@ -132,10 +132,10 @@ namespace HandleOlderOrbitSupportPackCA
                 {
                     if (VersionRKNames.Count() == 1)
                     {
-                        object VPRValue = OSPWRK.OpenSubKey(OSPWRK.GetSubKeyNames()[0]).GetValue("Installation Path");
-                        if (VPRValue != null)
+                        object InstallationPathValue = OSPWRK.OpenSubKey(OSPWRK.GetSubKeyNames()[0]).GetValue("Installation Path");
+                        if (InstallationPathValue != null)
                         {
-                            UninstallerDirectory = (string)VPRValue ?? "";
+                            UninstallerDirectory = (string)InstallationPathValue ?? "";
                             int DirectoryTrimLength = 0;
                             for (; UninstallerDirectory.Count() > 0 && UninstallerDirectory[UninstallerDirectory.Count() - 1 - DirectoryTrimLength] == '\\'; ++DirectoryTrimLength)
                             {
@@ -182,28 +182,28 @@ namespace HandleOlderOrbitSupportPackCA
             }
 
             string[] MaximumStrings = MaximumVersionNumber.Split('.');
-            int[] Maximumversion = new int[MaximumStrings.Count()];
-            for (int i = 0; i < Maximumversion.Count(); i++)
+            int[] MaximumVersion = new int[MaximumStrings.Count()];
+            for (int i = 0; i < MaximumVersion.Count(); i++)
             {
                 try
                 {
-                    Maximumversion[i] = int.Parse(MaximumStrings[i]);
+                    MaximumVersion[i] = int.Parse(MaximumStrings[i]);
                 }
                 catch
                 {
-                    Maximumversion[i] = 0;
+                    MaximumVersion[i] = 0;
                 }
             }
 
             // Only the common prefix is compared. "1.2.9" vs "1.3" is less, but "1.3" vs "1.3.1"
             // is not, because the extra part is ignored.
-            for (int i = 0; i < CurrentVersion.Count() && i < Maximumversion.Count(); i++)
+            for (int i = 0; i < CurrentVersion.Count() && i < MaximumVersion.Count(); i++)
             {
-                if (CurrentVersion[i] > Maximumversion[i])
+                if (CurrentVersion[i] > MaximumVersion[i])
                 {
                     break;
                 }
-                else if (CurrentVersion[i] < Maximumversion[i])
+                else if (CurrentVersion[i] < MaximumVersion[i])
                 {
                     result = true;
                     break;
@@ -722,8 +722,8 @@ namespace HandleOlderOrbitSupportPackCA
         [CustomAction]
         public static ActionResult ConfirmFreshInstall_WithException(Session session)
         {
-            ActionResult Result = ConfirmFreshInstall(session);
-            if (Result != ActionResult.Success)
+            ActionResult result = ConfirmFreshInstall(session);
+            if (result != ActionResult.Success)
             {
                 throw new InstallerException(ExceptionMessages.UserCancelledInstallation);
             }
